@@ -132,7 +132,7 @@ namespace Fendavel.MInfraIS2
 
 		#region From 1.3.7
 		#region From 1.7.x h) Adapter Action Mode
-		public void AdapterActionMode (string adapterDeviceID, AdapterActionModeParams actionModeParams)
+		public void AdapterActionMode (string adapterDeviceID, ActionMode actionModeParams)
 		{
 			IF.Command (id, 
 			            ServiceCmd.ForceAdapterActionMode,

@@ -11,7 +11,6 @@ using System.ServiceModel;
 using Fendavel.MInfraIS2.Info;
 using Fendavel.MSystemHlp;
 using Fendavel.MSystemHlp.Web;
-using Fendavel.MSystemHlp.Container;
 
 namespace Fendavel.MInfraIS2
 {
@@ -127,5 +126,13 @@ namespace Fendavel.MInfraIS2
 		CommonReturn SelectMask(Guid id, CMIOBObjectMask mask);
 		#endregion
 
+	}
+
+	/// <summary>
+	/// Callback contract of IClientInfo: the channel the service calls back on. Nothing in this
+	/// library calls back yet, so it holds no operation.
+	/// </summary>
+	public interface IClientInfoCallback
+	{
 	}
 }

@@ -10,7 +10,6 @@ using System.Net.NetworkInformation;
 using Fendavel.MInfraIS2.Info;
 using Fendavel.MSystemHlp;
 using Fendavel.MSystemHlp.Web;
-using Fendavel.MSystemHlp.Container;
 
 namespace Fendavel.MInfraIS2
 {
@@ -146,6 +145,30 @@ namespace Fendavel.MInfraIS2
 		VersionToOldNeedsUpdate,
 		[EnumMember]
 		InvalidCall
+	}
+
+	/// <summary>
+	/// The command that IClientInfo.Command carries; ClientCommandWrapper sends one per trigger.
+	/// </summary>
+	[DataContract]
+	public enum ServiceCmd
+	{
+		[EnumMember]ForceRasRefresh,
+		[EnumMember]ForceWLanRefresh,
+		[EnumMember]ForceComputerExtendedShareListRefresh,
+		[EnumMember]ForceComputerExtendedDrivesListRefresh,
+		[EnumMember]ForceAdapterActionMode,
+		[EnumMember]ForceRouterAcquireExtData,
+		[EnumMember]ForceRouterAcquireDeviceInfoData,
+		[EnumMember]ForceUPnPRefresh,
+		[EnumMember]ForceScanningMode
+	}
+
+	[DataContract]
+	public enum ScanningModus
+	{
+		[EnumMember]Auto = 0,
+		[EnumMember]OnDemand = 1
 	}
 	#endregion
 }

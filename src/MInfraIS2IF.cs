@@ -140,6 +140,14 @@ namespace Fendavel.MInfraIS2
     }
 
     /// <summary>
+    /// What IClientInfo.GetServiceState returns; it carries no member yet.
+    /// </summary>
+    [DataContract]
+    public sealed class ServiceState
+    {
+    }
+
+    /// <summary>
     /// Marked for both binary and data-contract serialization; both write the two public fields.
     /// </summary>
     [Serializable]

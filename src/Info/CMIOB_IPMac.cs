@@ -20,7 +20,6 @@ namespace Fendavel.MInfraIS2.Info
     using System.Xml.Serialization;
     using System.Diagnostics;
     using Fendavel.MSystemHlp;
-    using Fendavel.MSystemHlp.Container;
     using System.Globalization;
 
 

@@ -15,7 +15,6 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.Diagnostics;
 using System.ServiceModel;
-using Fendavel.MSystemHlp.Network;
 using Fendavel.MSystemHlp.OS;
 namespace Fendavel.MInfraIS2.Info
 {
@@ -583,6 +582,12 @@ namespace Fendavel.MInfraIS2.Info
                 iFreeSpace = locShare.iFreeSpace;
                 Count++;
             }
+
+            if (ConCompList.merge_ConnectionData_List(locShare.ConCompList))
+                Count++;
+
+            if (ConUserList.merge_ConnectionData_List(locShare.ConUserList))
+                Count++;
 
             if( Count != 0)
                 Local_Share_changed = true;

@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Fendavel.MSys;
 using System.Runtime.Serialization;
 
 using System.Net.NetworkInformation;

@@ -15,12 +15,7 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Security.Cryptography;
 using System.Net;
-using Fendavel.MInfraIS2.IDsp;
 
-using Fendavel.MInfraIS2.ObjMsg;
-using Fendavel.MSystemHlp.Logging;
-using Fendavel.MSystemHlp.Tracing;
-using Fendavel.MSystemHlp.BaseObj;
 using Fendavel.MSystemHlp.DTAG;
 
 namespace Fendavel.MInfraIS2.Info

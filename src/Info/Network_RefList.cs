@@ -2,7 +2,7 @@
  * Keeps a serializable list of key and Network_Ref pairs that can be updated one sighting at a
  * time or merged with a newer copy. Every method that reads or changes the list takes the lock on
  * SyncRoot, so updates, lookups and string dumps from different threads run one after another.
- * UpdateOrAddNetwork records a sighting by changing the visibility and its change time. Merge
+ * Update_wMacAddressExists records a sighting by changing the visibility and its change time. Merge
  * reconciles a whole incoming list entry by entry, and the static MergeNetwork_RefList wraps it
  * and counts changes for the caller.
  */
@@ -318,7 +318,7 @@ namespace Fendavel.MInfraIS2.Info
 		#endregion
 
 		#region internal Methods
-		internal void UpdateOrAddNetwork
+		internal void Update_wMacAddressExists
 		(  string infName,
 		   Visibility visibleState,
 		   System.DateTime updateTime,
@@ -375,7 +375,7 @@ namespace Fendavel.MInfraIS2.Info
 		/// Returns the stored Network_Ref object itself, so changes the caller makes show up in the
 		/// list. Returns null for an empty id, a missing list or an unknown key.
 		/// </summary>
-		internal Network_Ref GetNetworkInfo (  string networkID)
+		internal Network_Ref Get_Network_Ref (  string networkID)
 		{
 			if (string.IsNullOrEmpty (networkID))
 				return null;
@@ -398,7 +398,7 @@ namespace Fendavel.MInfraIS2.Info
 		/// Creates an empty list when none exists. The lock covers only getting the enumerator, not
 		/// the enumeration that follows.
 		/// </summary>
-		internal List<KeyValuePair <string, Network_Ref>>.Enumerator GetEnumerator (  )
+		public List<KeyValuePair <string, Network_Ref>>.Enumerator GetEnumerator (  )
 		{
 			lock (SyncRoot)
 			{

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using System.Runtime.Serialization;
 using Fendavel.MSystemHlp.OS;
-using Fendavel.MSystemHlp.DateTimeHelpers;
 using System.Net.NetworkInformation;
 using System.Xml.Serialization;
 namespace Fendavel.MInfraIS2.Info
