@@ -483,7 +483,8 @@ namespace Fendavel.MInfraIS2.Info
 
         /// <summary>
         /// Copies every differing field from locShare, Name included, and returns how many fields
-        /// differed. Any nonzero count sets Local_Share_changed. Example: if only FreeSpace and
+        /// differed; each connection list counts one when its merge changed it. Any nonzero count
+        /// sets Local_Share_changed. Example: if only FreeSpace and
         /// iFreeSpace differ, it returns 2. Size and MaximumAllowed use the string == operator,
         /// which also compares values.
         /// </summary>
@@ -649,18 +650,18 @@ namespace Fendavel.MInfraIS2.Info
                     foreach (string my in ConDataList)
                     {
                         // First pass: each of our strings is kept in our order, once for every
-                        // equal string in the source.
+                        // equal string in the source; one that the source lacks is a change.
+                        Boolean kept = false;
                         foreach (string son in source.ConDataList)
                         {
                             if (my.Equals(son))
                             {
                                 ConnList.Add(my);
-                            }
-                            else
-                            {
-                                changed = true;
+                                kept = true;
                             }
                         }
+                        if (!kept)
+                            changed = true;
                     }
 
                     //add every string not inplace, so new ones
