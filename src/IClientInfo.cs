@@ -130,7 +130,7 @@ namespace Fendavel.MInfraIS2
 
 	/// <summary>
 	/// Callback contract of IClientInfo: the channel the service calls back on. Nothing in this
-	/// library calls back yet, so it holds no operation.
+	/// library calls back, so it holds no operation.
 	/// </summary>
 	public interface IClientInfoCallback
 	{

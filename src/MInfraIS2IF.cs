@@ -140,7 +140,7 @@ namespace Fendavel.MInfraIS2
     }
 
     /// <summary>
-    /// What IClientInfo.GetServiceState returns; it carries no member yet.
+    /// What IClientInfo.GetServiceState returns; nothing here reads a member of it.
     /// </summary>
     [DataContract]
     public sealed class ServiceState
