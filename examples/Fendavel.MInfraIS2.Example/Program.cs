@@ -14,6 +14,7 @@ namespace Fendavel.MInfraIS2.Example
 	static class Program
 	{
 		const string Gateway = "00-AA-BB-CC-DD-01";
+		const string AdapterId = "{4D36E972-E325-11CE-BFC1-08002BE10318}";
 
 		static void Main (string[] args)
 		{
@@ -21,7 +22,7 @@ namespace Fendavel.MInfraIS2.Example
 			var client = new ClientCommandWrapper (service, Guid.NewGuid ());
 			client.RasRefresh ("Office VPN");
 			client.WLanRefresh (Guid.NewGuid ());
-			client.AdapterActionMode ("{4D36E972-E325-11CE-BFC1-08002BE10318}", ActionMode.BlockWLanScan | ActionMode.BlockRouterScan);
+			client.AdapterActionMode (AdapterId, ActionMode.BlockWLanScan | ActionMode.BlockRouterScan);
 			client.UPnPRefresh ();
 			client.ScanningMode (new ServiceScanModeParams { ScanMode = ScanningModus.OnDemand, OnDemandRepeatCount = 3 }, true);
 			Console.WriteLine ("Commands the service received:");
@@ -46,7 +47,7 @@ namespace Fendavel.MInfraIS2.Example
 		static CMIOB_IPMac Scan (string ip)
 		{
 			var scan = new CMIOB_IPMac (new MACAddress ("00-11-22-33-44-55"), MACAddress.Null) { IPAddress = ip, Visibility = Visibility.Detected };
-			scan.Adapter_RefList.Add ("{4D36E972-E325-11CE-BFC1-08002BE10318}", DateTime.Now, Visibility.Detected, Gateway, true,
+			scan.Adapter_RefList.Add (AdapterId, DateTime.Now, Visibility.Detected, Gateway, true,
 				"00-AA-BB-CC-DD-02", "192.0.2.2", "255.255.255.0");
 			scan.NBShareList.SharesEx = new[] { new NBShare ("Public") { IsSeen = true, LastSeenDateTime = DateTime.Now } };
 			scan.NBShareList.Shares = new[] { "Public" };

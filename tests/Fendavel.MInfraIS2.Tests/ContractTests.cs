@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.ServiceModel.Description;
+using System.Xml;
 using Fendavel.MInfraIS2.Info;
 using Fendavel.MSystemHlp;
 using Xunit;
@@ -22,7 +24,7 @@ namespace Fendavel.MInfraIS2.Tests
         public static IEnumerable<object[]> RecordKinds()
         {
             yield return new object[] { Host("192.0.2.5", "1", T1) };
-            var computer = new CMIOB_ComputerExtended(System.Guid.NewGuid()) { User = "anna", Wind32_ShareList = new[] { "Data" } };
+            var computer = new CMIOB_ComputerExtended(Guid.NewGuid()) { User = "anna", Wind32_ShareList = new[] { "Data" } };
             computer.LocShareList.LocalShares = new[] { new Local_Share { Name = "Data" } };
             computer.LocDriveList.LocalDrives = new[] { new Local_Mapped_Drive { DeviceID = "Z:" } };
             yield return new object[] { computer };
@@ -41,7 +43,7 @@ namespace Fendavel.MInfraIS2.Tests
             var serializer = new DataContractSerializer(record.GetType());
             using (var writer = new StringWriter())
             {
-                using (var xml = System.Xml.XmlWriter.Create(writer))
+                using (var xml = XmlWriter.Create(writer))
                     serializer.WriteObject(xml, record);
                 return writer.ToString();
             }
