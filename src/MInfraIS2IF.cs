@@ -429,6 +429,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }
                     }
+                    // A dropped stored device is a change too.
+                    if (added.Count != Devices.Length)
+                        ret = true;
                     //hinzufügen der nicht ermergten, weil nicht vorhanden
                     foreach (UPnPEmbeddedDevice refce in source.Devices)
                     {
@@ -802,6 +805,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }
                     }
+                    // A dropped stored service is a change too.
+                    if (added.Count != Services.Length)
+                        ret = true;
                     //hinzufügen der nicht ermergten, weil nicht vorhanden
                     foreach (UPnPService refce in source.Services)
                     {
@@ -824,8 +830,7 @@ namespace Fendavel.MInfraIS2.Info
                     }
                     
                     // Example: stored [s1, s2] and source [s2'] give [s2 merged with s2']. The
-                    // result is true because s1 was dropped, but only if s2's merge reported a
-                    // change.
+                    // result is true because s1 was dropped.
                     Services = added.ToArray();
                 }
             }
@@ -991,6 +996,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }
                     }
+                    // A dropped stored icon is a change too.
+                    if (added.Count != Icons.Length)
+                        ret = true;
                     //hinzufügen der nicht ermergten, weil nicht vorhanden
                     foreach (UPnPIcon refce in source.Icons)
                     {

@@ -122,9 +122,8 @@ namespace Fendavel.MInfraIS2.Info
             sb.Append(": ");
             sb.Append(IPMacVisibilityOnAdapter.ToString());
             sb.Append("; ");
-            // Compares day of year only. A timestamp from today prints as a short time, and any
-            // other prints as a short date.
-            if (DateTime.Today.DayOfYear == LastSeenDateTime.DayOfYear)
+            // A timestamp from today prints as a short time, and any other prints as a short date.
+            if (DateTime.Today == LastSeenDateTime.Date)
                 sb.Append(LastSeenDateTime.ToShortTimeString());
             else
                 sb.Append(LastSeenDateTime.ToShortDateString());
@@ -158,7 +157,7 @@ namespace Fendavel.MInfraIS2.Info
             sb.Append("; ");
             sb.Append(IPMacVisibilityOnAdapter.ToString());
             sb.Append("; ");
-            if (DateTime.Today.DayOfYear == LastSeenDateTime.DayOfYear)
+            if (DateTime.Today == LastSeenDateTime.Date)
                 sb.Append(LastSeenDateTime.ToShortTimeString());
             else
                 sb.Append(LastSeenDateTime.ToShortDateString());
@@ -175,7 +174,6 @@ namespace Fendavel.MInfraIS2.Info
             sb.Append(SubnetAdapterLastSeen_Ref);
             sb.Append("/");
             sb.Append(MacAddressAdapterLastSeen_Ref);
-            sb.Append("ID: ");
 
             return sb.ToString();
         }

@@ -431,6 +431,10 @@ namespace Fendavel.MInfraIS2.Info
             Network_RefList.DBInit ();
 
             // create one adapter ref entry
+            // A merge with a scan that lacks a list stores it as null, so the adapter list, the
+            // update info and both share lists are created when missing, like the UPnP list below.
+            if( Adapter_RefList == null )
+                Adapter_RefList = new Adapter_RefList ();
             if( (Adapter_RefList.adapters == null) || (Adapter_RefList.adapters.Length == 0) )
             {
                 // When no adapter entry exists, one is built from the host-level last-seen adapter
@@ -443,9 +447,15 @@ namespace Fendavel.MInfraIS2.Info
 
 
             // Resets the firmware update state, both versions and LastRead on every DBInit.
+            if( UpdateInfo == null )
+                UpdateInfo = new IPMacUpdateInfo ();
             UpdateInfo.DBInit ();
 
+            if( NBShareList == null )
+                NBShareList = new NBShareList ();
             NBShareList.DBInit ();
+            if( NBPrinter == null )
+                NBPrinter = new NBShareList ();
             NBPrinter.DBInit ();
             // The UPnP list may be null after loading, so it is created before its own DBInit.
             if( UPnP_RefList == null )

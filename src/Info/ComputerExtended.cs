@@ -299,7 +299,7 @@ namespace Fendavel.MInfraIS2.Info
                         Boolean found = false;
                         foreach (string purge in purgeList)
                         {
-                            if (mine.Name.Equals(purge))
+                            if (String.Equals(mine.Name, purge))
                             {   //found to purge
                                 found = true;
                                 changed = true;
@@ -322,7 +322,7 @@ namespace Fendavel.MInfraIS2.Info
                         Boolean found = false;
                         foreach (Local_Share mine in LocalShares)
                         {
-                            if (son.Name.Equals(mine.Name))
+                            if (String.Equals(son.Name, mine.Name))
                             {
                                 found = true;
                                 break;
@@ -505,19 +505,19 @@ namespace Fendavel.MInfraIS2.Info
                 Count++;
             }
 
-            if (!(CurrentConnectedUser.Equals(locShare.CurrentConnectedUser)))
+            if (!(String.Equals(CurrentConnectedUser, locShare.CurrentConnectedUser)))
             {
                 CurrentConnectedUser = locShare.CurrentConnectedUser;
                 Count++;
             }
 
-            if (!(Description.Equals(locShare.Description)))
+            if (!(String.Equals(Description, locShare.Description)))
             {
                 Description = locShare.Description;
                 Count++;
             }
 
-            if (!(FreeSpace.Equals(locShare.FreeSpace)))
+            if (!(String.Equals(FreeSpace, locShare.FreeSpace)))
             {
                 FreeSpace = locShare.FreeSpace;
                 Count++;
@@ -536,13 +536,13 @@ namespace Fendavel.MInfraIS2.Info
             }
 
             // After a DBEqual match, Name is already equal, so this step adds nothing to Count.
-            if (!(Name.Equals(locShare.Name)))
+            if (!(String.Equals(Name, locShare.Name)))
             {
                 Name = locShare.Name;
                 Count++;
             }
 
-            if (!(Path.Equals(locShare.Path)))
+            if (!(String.Equals(Path, locShare.Path)))
             {
                 Path = locShare.Path;
                 Count++;
@@ -560,7 +560,7 @@ namespace Fendavel.MInfraIS2.Info
                 Count++;
             }
 
-            if (!(Status.Equals(locShare.Status)))
+            if (!(String.Equals(Status, locShare.Status)))
             {
                 Status = locShare.Status;
                 Count++;
@@ -620,16 +620,16 @@ namespace Fendavel.MInfraIS2.Info
             return "List Null";
         }
         /// <summary>
-        /// Acts only when both our array and the source object exist. In that case a null source
-        /// array clears ours, and otherwise a new array is built. If our array is null to begin
-        /// with, it returns false and nothing is stored.
+        /// Acts only when the source object exists and either array is set. A null source array
+        /// clears ours, a null array of ours takes the source's, and otherwise a new array is
+        /// built.
         /// </summary>
         public bool merge_ConnectionData_List(ConnectionData_List source)
         {
             bool changed = false;
 
-            if (ConDataList != null &&
-                source != null)
+            if (source != null &&
+                (ConDataList != null || source.ConDataList != null))
             {
                 if (source.ConDataList == null)
                 {   //source none, dest alsome, 
@@ -649,8 +649,8 @@ namespace Fendavel.MInfraIS2.Info
                     //compare our connection lists
                     foreach (string my in ConDataList)
                     {
-                        // First pass: each of our strings is kept in our order, once for every
-                        // equal string in the source; one that the source lacks is a change.
+                        // First pass: each of our strings that the source holds is kept once, in
+                        // our order; one that the source lacks is a change.
                         Boolean kept = false;
                         foreach (string son in source.ConDataList)
                         {
@@ -658,6 +658,7 @@ namespace Fendavel.MInfraIS2.Info
                             {
                                 ConnList.Add(my);
                                 kept = true;
+                                break;
                             }
                         }
                         if (!kept)

@@ -180,9 +180,9 @@ namespace Fendavel.MInfraIS2.Info
 				VolumeSerialNumber = locLMapped_Drive.VolumeSerialNumber;
 				retval++;
 			}
-			if (!VolumeSerialNumber.Equals(locLMapped_Drive.VolumeSerialNumber))
+			if (!FileSystem.Equals(locLMapped_Drive.FileSystem))
 			{
-				VolumeSerialNumber = locLMapped_Drive.VolumeSerialNumber;
+				FileSystem = locLMapped_Drive.FileSystem;
 				retval++;
 			}
 

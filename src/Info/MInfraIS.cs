@@ -51,7 +51,7 @@ namespace Fendavel.MInfraIS2.Info
     /// </summary>
     public object SyncRoot {
       get {
-        if ( _SyncRoot == null ) _SyncRoot = new Object();
+        if ( _SyncRoot == null ) System.Threading.Interlocked.CompareExchange( ref _SyncRoot, new Object(), null );
         return _SyncRoot;
       }
     }
@@ -59,7 +59,8 @@ namespace Fendavel.MInfraIS2.Info
     public override string ToString()
     {
       // Gives for example "Ref=2" followed by the short form of both entries.
-      if ( adapters != null ) return "Ref=" + adapters.Length.ToString() + Adapter_RefsToStringShort( adapters );
+      Adapter_Ref[] list = adapters;
+      if ( list != null ) return "Ref=" + list.Length.ToString() + Adapter_RefsToStringShort( list );
       return "No entry";
     }
 
@@ -232,6 +233,8 @@ namespace Fendavel.MInfraIS2.Info
                 }
               }
             }
+            // An entry dropped from here is a change too.
+            if ( newlist.Count != adapters.Length ) bret = true;
             // The second pass adds source entries missing here and reports a change for each, e.g.
             // C in the example above.
             foreach ( Adapter_Ref source_refa in source.adapters ) {
@@ -515,12 +518,12 @@ namespace Fendavel.MInfraIS2.Info
       sb.Append( ":" ); sb.Append( VisibleState.ToString() );
       sb.Append( "[" );
       // Picks which state-change timestamp to show from the current visibility, then prints time
-      // only when its day of year equals today's, otherwise the date.
-      DateTime inf = LastChangeToDetected; if (VisibleState==Visibility.Detected) inf = LastActiveChangeToNotDetected;
-      if ( DateTime.Today.DayOfYear == inf.DayOfYear ) sb.Append( inf.ToShortTimeString() );
+      // only when it falls on today, otherwise the date.
+      DateTime inf = LastActiveChangeToNotDetected; if (VisibleState==Visibility.Detected) inf = LastChangeToDetected;
+      if ( DateTime.Today == inf.Date ) sb.Append( inf.ToShortTimeString() );
       else sb.Append( inf.ToShortDateString() );
       sb.Append( "@" );
-      if ( DateTime.Today.DayOfYear == LastSeenDateTime.DayOfYear ) sb.Append( LastSeenDateTime.ToShortTimeString() );
+      if ( DateTime.Today == LastSeenDateTime.Date ) sb.Append( LastSeenDateTime.ToShortTimeString() );
       else sb.Append( LastSeenDateTime.ToShortDateString() );
       sb.Append( WasInitialDetectProcessed ? "(init)" : "(fail)" );
 
@@ -536,11 +539,11 @@ namespace Fendavel.MInfraIS2.Info
       sb.Append( GatewayMac );
       sb.Append( ",Visibility=" ); sb.Append( VisibleState.ToString() );
       sb.Append( ",statechange=" );
-      DateTime inf = LastChangeToDetected; if (VisibleState==Visibility.Detected) inf = LastActiveChangeToNotDetected;
-      if ( DateTime.Today.DayOfYear == inf.DayOfYear ) sb.Append( inf.ToShortTimeString() );
+      DateTime inf = LastActiveChangeToNotDetected; if (VisibleState==Visibility.Detected) inf = LastChangeToDetected;
+      if ( DateTime.Today == inf.Date ) sb.Append( inf.ToShortTimeString() );
       else sb.Append( inf.ToShortDateString() );
       sb.Append( ",last seen=" );
-      if ( DateTime.Today.DayOfYear == LastSeenDateTime.DayOfYear ) sb.Append( LastSeenDateTime.ToShortTimeString() );
+      if ( DateTime.Today == LastSeenDateTime.Date ) sb.Append( LastSeenDateTime.ToShortTimeString() );
       else sb.Append( LastSeenDateTime.ToShortDateString() );
       sb.Append( ",init state = " );
       sb.Append( WasInitialDetectProcessed ? "true" : "false" );

@@ -298,7 +298,7 @@ namespace Fendavel.MInfraIS2.Info
             get
             {
                 if (_SyncRoot == null)
-                    _SyncRoot = new object();
+                    System.Threading.Interlocked.CompareExchange(ref _SyncRoot, new object(), null);
                 return _SyncRoot;
             }
         }
@@ -374,6 +374,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }
                     }
+                    // A dropped target share is a change too.
+                    if (merged.Count != this.SharesEx.Length)
+                        RetVal = true;
 
                     // The second pass appends source shares whose name occurs nowhere in the
                     // target, in source order, and stamps the seen ones as newly detected.
@@ -904,6 +907,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }//foreach () 
                     }//foreach()
+                    // A dropped target entry is a change too.
+                    if (merged.Count != this.PlcPhyRates.Length)
+                        bMerged = true;
                     //new adris from source find and enter
                     foreach (var sourceEntry in source.PlcPhyRates)
                     {

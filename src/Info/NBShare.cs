@@ -107,11 +107,11 @@ namespace Fendavel.MInfraIS2.Info
             Boolean rt = false;
             int l_changes = 0; // will be increment, if any change is detected
             this.Comment = Info.CMIOB_BaseOb.w(this.Comment, source.Comment, ref l_changes);
-            this.FreeBytesAvailable = Info.CMIOB_BaseOb.w(this.FreeBytesAvailable, source.FreeBytesAvailable, ref ChangesBitMask);
-            this.TotalNumBytes = Info.CMIOB_BaseOb.w(this.TotalNumBytes, source.TotalNumBytes, ref ChangesBitMask);
-            this.TotalNumFreeBytes = Info.CMIOB_BaseOb.w(this.TotalNumFreeBytes, source.TotalNumFreeBytes, ref ChangesBitMask);
+            this.FreeBytesAvailable = Info.CMIOB_BaseOb.w(this.FreeBytesAvailable, source.FreeBytesAvailable, ref l_changes);
+            this.TotalNumBytes = Info.CMIOB_BaseOb.w(this.TotalNumBytes, source.TotalNumBytes, ref l_changes);
+            this.TotalNumFreeBytes = Info.CMIOB_BaseOb.w(this.TotalNumFreeBytes, source.TotalNumFreeBytes, ref l_changes);
             this.ShareLocalPath = Info.CMIOB_BaseOb.w(this.ShareLocalPath, source.ShareLocalPath, ref l_changes);
-            this.IsSeen = Info.CMIOB_BaseOb.w(this.IsSeen, source.IsSeen, ref ChangesBitMask);
+            this.IsSeen = Info.CMIOB_BaseOb.w(this.IsSeen, source.IsSeen, ref l_changes);
             this.LastSeenDateTime = Info.CMIOB_BaseOb.w(this.LastSeenDateTime, source.LastSeenDateTime, ref l_changes);
             // Changes is cleared first so flags from an earlier merge do not linger.
             this.Changes = 0;

@@ -42,7 +42,7 @@ namespace Fendavel.MInfraIS2.Info
 				if (_SyncRoot == null)
 				{
 					object newInstance = new object (  );
-					_SyncRoot = newInstance;
+					System.Threading.Interlocked.CompareExchange (ref _SyncRoot, newInstance, null);
 				}
 				return _SyncRoot;
 			}
@@ -232,6 +232,9 @@ namespace Fendavel.MInfraIS2.Info
 								}
 							}
 						}
+						// A key dropped from here is a change too.
+						if (work.Count != networks.Count)
+							result = true;
 						foreach (KeyValuePair <string, Network_Ref> kvpNew in source.networks)
 						{
 							bool foundOld = false;

@@ -187,6 +187,9 @@ namespace Fendavel.MInfraIS2.Info
                                     }
                                 }
                             }
+                            // A dropped document of ours is a change too.
+                            if (DocList.Count != DeviceDocs.Length)
+                                dataChanged = true;
 
                             //add every doc not inplace
                             foreach (DLNADeviceDoc ndoc in source.DeviceDocs)

@@ -64,7 +64,7 @@ namespace Fendavel.MInfraIS2.Info
             get
             {
                 if (_SyncRoot == null)
-                    _SyncRoot = new object();
+                    System.Threading.Interlocked.CompareExchange(ref _SyncRoot, new object(), null);
 
                 return _SyncRoot;
             }
@@ -244,6 +244,9 @@ namespace Fendavel.MInfraIS2.Info
                             }
                         }
                     }
+                    // An entry dropped from here is a change too.
+                    if (newentries.Count != this.upnpdevices.Count)
+                        res = true;
                     foreach (var newsource in source.upnpdevices)
                     {
                         bool neader = false;

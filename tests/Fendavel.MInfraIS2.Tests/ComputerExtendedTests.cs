@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Fendavel.MInfraIS2.Info;
 using Xunit;
 
@@ -33,6 +34,20 @@ namespace Fendavel.MInfraIS2.Tests
             Assert.Equal("New", Assert.Single(stored.LocDriveList.LocalDrives).VolumeName);
 
             Assert.Equal(0, stored.Merge(Scan(new[] { "Data", "Print$" }, new[] { "PC-3", "PC-4" }, "New")));
+        }
+
+        [Fact]
+        public void ShareWithNullTextsMergesAndDriveTakesTheNewFileSystem()
+        {
+            var blank = new Local_Share { Name = null, Path = null, Description = null, Status = null, FreeSpace = null, CurrentConnectedUser = null };
+            var shares = new Local_Share_List { LocalShares = new[] { blank } };
+            Assert.True(shares.merge_Share_Lists(new Local_Share_List { LocalShares = new[] { new Local_Share { Name = null }, new Local_Share { Name = "Data" } } }));
+            Assert.Equal(new[] { null, "Data" }, shares.LocalShares.Select(s => s.Name));
+            Assert.Equal(string.Empty, blank.Description);
+
+            var drive = new Local_Mapped_Drive { DeviceID = "Z:", FileSystem = "NTFS" };
+            Assert.Equal(1, drive.Merge(new Local_Mapped_Drive { DeviceID = "Z:", FileSystem = "exFAT" }));
+            Assert.Equal("exFAT", drive.FileSystem);
         }
     }
 }

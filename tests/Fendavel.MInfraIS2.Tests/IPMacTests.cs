@@ -142,5 +142,24 @@ namespace Fendavel.MInfraIS2.Tests
             Assert.Equal(string.Empty, loaded.UpdateInfo.FWUpdateDeviceNewVersion);
             Assert.Null(loaded.NBShareList.SharesEx);
         }
+
+        [Fact]
+        public void LoadedHostWithoutListsGetsThemFromDBInit()
+        {
+            CMIOB_IPMac host = Host("192.0.2.5", "1", T1);
+            host.DeviceIDAdapterLastSeen_Ref = AdapterId;
+            host.Adapter_RefList = null;
+            host.UpdateInfo = null;
+            host.NBShareList = null;
+            host.NBPrinter = null;
+
+            CMIOB_IPMac loaded = RoundTrip(host);
+            loaded.DBInit();
+
+            Assert.Equal(AdapterId, Assert.Single(loaded.Adapter_RefList.adapters).DeviceIDAdapterLastSeen_Ref);
+            Assert.Null(loaded.NBShareList.SharesEx);
+            Assert.Null(loaded.NBPrinter.SharesEx);
+            Assert.Equal(string.Empty, loaded.UpdateInfo.FWUpdateDeviceNewVersion);
+        }
     }
 }

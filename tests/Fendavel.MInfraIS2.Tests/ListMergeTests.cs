@@ -23,6 +23,8 @@ namespace Fendavel.MInfraIS2.Tests
             Assert.Equal(new[] { b, c }, items(merged));
             // b took newB's values in place: the same entries again are no change.
             Assert.False(merge(merged, list(new[] { item("b", 2), item("c", 1) })).Item2);
+            // Dropping a stored entry is a change, even when the kept ones stay as they are.
+            Assert.True(merge(list(new[] { item("a", 1), item("b", 1) }), list(new[] { item("b", 1) })).Item2);
 
             TItem[] adopted = { item("d", 1) };
             (TList fromNone, bool took) = merge(list(null), list(adopted));
@@ -99,14 +101,14 @@ namespace Fendavel.MInfraIS2.Tests
         }
 
         [Fact]
-        public void ShareChangedOnlyInSizesOrSeenIsCopiedWithoutReportingAChange()
+        public void ShareChangedOnlyInSizesOrSeenIsCopiedAndReportedAsAChange()
         {
             var stored = new NBShare("Public") { TotalNumBytes = 100 };
             var store = new NBShareList { SharesEx = new[] { stored } };
             int changes = 0;
 
             NBShareList.MergeNBShareList(store, new NBShareList { SharesEx = new[] { new NBShare("Public") { TotalNumBytes = 200, IsSeen = true } } }, ref changes);
-            Assert.Equal(0, changes);
+            Assert.Equal(1, changes);
             Assert.Equal((200L, true), (stored.TotalNumBytes, stored.IsSeen));
         }
 
@@ -138,8 +140,10 @@ namespace Fendavel.MInfraIS2.Tests
             Assert.False(store.merge_ConnectionData_List(new ConnectionData_List { ConDataList = new[] { "y", "z" } }));
             Assert.True(store.merge_ConnectionData_List(new ConnectionData_List()));
             Assert.Null(store.ConDataList);
-            Assert.False(store.merge_ConnectionData_List(new ConnectionData_List { ConDataList = new[] { "x" } }));
-            Assert.Null(store.ConDataList);
+            Assert.True(store.merge_ConnectionData_List(new ConnectionData_List { ConDataList = new[] { "x" } }));
+            Assert.Equal(new[] { "x" }, store.ConDataList);
+            Assert.False(store.merge_ConnectionData_List(new ConnectionData_List { ConDataList = new[] { "x", "x" } }));
+            Assert.Equal(new[] { "x" }, store.ConDataList);
         }
 
         [Fact]
