@@ -430,11 +430,11 @@ namespace Fendavel.MInfraIS2.Info
             }
             Network_RefList.DBInit ();
 
-            // create one adapter ref entry
             // A merge with a scan that lacks a list stores it as null, so the adapter list, the
             // update info and both share lists are created when missing, like the UPnP list below.
             if( Adapter_RefList == null )
                 Adapter_RefList = new Adapter_RefList ();
+            // create one adapter ref entry
             if( (Adapter_RefList.adapters == null) || (Adapter_RefList.adapters.Length == 0) )
             {
                 // When no adapter entry exists, one is built from the host-level last-seen adapter
