@@ -283,8 +283,8 @@ namespace Fendavel.MInfraIS2.Info
         {
             int mergeResult = 0;
 
-            IPAddress = CMIOB_BaseOb.w(IPAddress, source.IPAddress, ref mergeResult);
-            DocumentURL = CMIOB_BaseOb.w(DocumentURL, source.DocumentURL, ref mergeResult);
+            IPAddress = CMIOB_BaseOb.Merge(IPAddress, source.IPAddress, ref mergeResult);
+            DocumentURL = CMIOB_BaseOb.Merge(DocumentURL, source.DocumentURL, ref mergeResult);
             // A stored list with no array takes the source's array; a source list with a null
             // array clears the stored one (see UPnPEmbeddedDeviceList.Merge).
             EmbeddedDevices = MergeList(EmbeddedDevices, source.EmbeddedDevices, ref mergeResult);
@@ -557,8 +557,8 @@ namespace Fendavel.MInfraIS2.Info
         public DLNADeviceDocList DLNADeviceDocs { set; get; }
 
         /// <summary>
-        /// Handed to CMIOB_BaseOb.w as one value in Merge rather than being matched item by item
-        /// like the list members.
+        /// Handed to CMIOB_BaseOb.Merge as one value in Merge rather than being matched item by
+        /// item like the list members.
         /// </summary>
         [DataMember(Order = 19)]
         public string[] DLNACapabilities { set; get; }
@@ -627,26 +627,26 @@ namespace Fendavel.MInfraIS2.Info
         public int Merge(UPnPEmbeddedDevice source)
         {
             int mergeResult = 0;
-            FriendlyName = CMIOB_BaseOb.w(FriendlyName, source.FriendlyName, ref mergeResult);
-            IsRootDevice = CMIOB_BaseOb.w(IsRootDevice, source.IsRootDevice, ref mergeResult);
-            HasChildren = CMIOB_BaseOb.w(HasChildren, source.HasChildren, ref mergeResult);
-            RootFriendlyName = CMIOB_BaseOb.w(RootFriendlyName, source.RootFriendlyName, ref mergeResult);
-            ParentFriendlyName = CMIOB_BaseOb.w(ParentFriendlyName, source.ParentFriendlyName, ref mergeResult);
-            ManufacturerName = CMIOB_BaseOb.w(ManufacturerName, source.ManufacturerName, ref mergeResult);
-            ManufacturerURL = CMIOB_BaseOb.w(ManufacturerURL, source.ManufacturerURL, ref mergeResult);
-            ModelName = CMIOB_BaseOb.w(ModelName, source.ModelName, ref mergeResult);
-            ModelNumber = CMIOB_BaseOb.w(ModelNumber, source.ModelNumber, ref mergeResult);
-            ModelURL = CMIOB_BaseOb.w(ModelURL, source.ModelURL, ref mergeResult);
-            PresentationURL = CMIOB_BaseOb.w(PresentationURL, source.PresentationURL, ref mergeResult);
-            SerialNumber = CMIOB_BaseOb.w(SerialNumber, source.SerialNumber, ref mergeResult);
-            ProductCode = CMIOB_BaseOb.w(ProductCode, source.ProductCode, ref mergeResult);
-            DeviceDescr = CMIOB_BaseOb.w(DeviceDescr, source.DeviceDescr, ref mergeResult);
+            FriendlyName = CMIOB_BaseOb.Merge(FriendlyName, source.FriendlyName, ref mergeResult);
+            IsRootDevice = CMIOB_BaseOb.Merge(IsRootDevice, source.IsRootDevice, ref mergeResult);
+            HasChildren = CMIOB_BaseOb.Merge(HasChildren, source.HasChildren, ref mergeResult);
+            RootFriendlyName = CMIOB_BaseOb.Merge(RootFriendlyName, source.RootFriendlyName, ref mergeResult);
+            ParentFriendlyName = CMIOB_BaseOb.Merge(ParentFriendlyName, source.ParentFriendlyName, ref mergeResult);
+            ManufacturerName = CMIOB_BaseOb.Merge(ManufacturerName, source.ManufacturerName, ref mergeResult);
+            ManufacturerURL = CMIOB_BaseOb.Merge(ManufacturerURL, source.ManufacturerURL, ref mergeResult);
+            ModelName = CMIOB_BaseOb.Merge(ModelName, source.ModelName, ref mergeResult);
+            ModelNumber = CMIOB_BaseOb.Merge(ModelNumber, source.ModelNumber, ref mergeResult);
+            ModelURL = CMIOB_BaseOb.Merge(ModelURL, source.ModelURL, ref mergeResult);
+            PresentationURL = CMIOB_BaseOb.Merge(PresentationURL, source.PresentationURL, ref mergeResult);
+            SerialNumber = CMIOB_BaseOb.Merge(SerialNumber, source.SerialNumber, ref mergeResult);
+            ProductCode = CMIOB_BaseOb.Merge(ProductCode, source.ProductCode, ref mergeResult);
+            DeviceDescr = CMIOB_BaseOb.Merge(DeviceDescr, source.DeviceDescr, ref mergeResult);
             // The three overloads of MergeList share the same logic and are chosen by argument
             // type.
             IconList = MergeList(IconList, source.IconList, ref mergeResult);
             Services = MergeList(Services, source.Services, ref mergeResult);
             DLNADeviceDocs = MergeList(DLNADeviceDocs, source.DLNADeviceDocs, ref mergeResult);
-            DLNACapabilities = CMIOB_BaseOb.w(DLNACapabilities, source.DLNACapabilities, ref mergeResult);
+            DLNACapabilities = CMIOB_BaseOb.Merge(DLNACapabilities, source.DLNACapabilities, ref mergeResult);
 
             return mergeResult;
         }
@@ -899,17 +899,17 @@ namespace Fendavel.MInfraIS2.Info
         }
 
         /// <summary>
-        /// Each CMIOB_BaseOb.w call adds to one counter by ref, so the result is the sum over the
-        /// four fields, and zero means nothing was reported.
+        /// Each CMIOB_BaseOb.Merge call adds to one counter by ref, so the result is the sum over
+        /// the four fields, and zero means nothing was reported.
         /// </summary>
         public int Merge(UPnPService source)
         {
             int mergeResult = 0;
 
-            ServiceTypeIdentifier = CMIOB_BaseOb.w(ServiceTypeIdentifier, source.ServiceTypeIdentifier, ref mergeResult);
-            SCPDURL = CMIOB_BaseOb.w(SCPDURL, source.SCPDURL, ref mergeResult);
-            ControlURL = CMIOB_BaseOb.w(ControlURL, source.ControlURL, ref mergeResult);
-            EventSubURL = CMIOB_BaseOb.w(EventSubURL, source.EventSubURL, ref mergeResult);
+            ServiceTypeIdentifier = CMIOB_BaseOb.Merge(ServiceTypeIdentifier, source.ServiceTypeIdentifier, ref mergeResult);
+            SCPDURL = CMIOB_BaseOb.Merge(SCPDURL, source.SCPDURL, ref mergeResult);
+            ControlURL = CMIOB_BaseOb.Merge(ControlURL, source.ControlURL, ref mergeResult);
+            EventSubURL = CMIOB_BaseOb.Merge(EventSubURL, source.EventSubURL, ref mergeResult);
   
             return mergeResult;
         }

@@ -1,7 +1,7 @@
 /*
  * Records the last observed state of one network adapter: its identifier, visibility, last-seen
  * time, gateway MAC, initial-detection flag, and its own IP, subnet and MAC. DBEqual matches two
- * records by identifier alone. Merge then passes each other field through CMIOB_BaseOb.Changed and
+ * records by identifier alone. Merge then passes each other field through CMIOB_BaseOb.Merge and
  * gathers a change mask the caller can test against zero. ToString and ToFullString produce short
  * and longer one-line summaries that use Spanish status words.
  */
@@ -210,16 +210,16 @@ namespace Fendavel.MInfraIS2.Info
 
             if (source == null) return 0;
 
-            // Each field is replaced by the value CMIOB_BaseOb.Changed returns for the old and new
+            // Each field is replaced by the value CMIOB_BaseOb.Merge returns for the old and new
             // values. All calls share ChangeBitMask, so the returned value reflects every field's
             // call.
-            IPMacVisibilityOnAdapter = CMIOB_BaseOb.Changed<Visibility>(IPMacVisibilityOnAdapter, source.IPMacVisibilityOnAdapter, ref ChangeBitMask);
-            LastSeenDateTime = CMIOB_BaseOb.Changed<DateTime>(LastSeenDateTime, source.LastSeenDateTime, ref ChangeBitMask);
-            GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.Changed(GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChangeBitMask);
-            WasInitialDetectProcessed = CMIOB_BaseOb.Changed<bool>(WasInitialDetectProcessed, source.WasInitialDetectProcessed, ref ChangeBitMask);
-            MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.Changed(MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChangeBitMask);
-            IPAdapterLastSeen_Ref = CMIOB_BaseOb.Changed(IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChangeBitMask);
-            SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.Changed(SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChangeBitMask);
+            IPMacVisibilityOnAdapter = CMIOB_BaseOb.Merge(IPMacVisibilityOnAdapter, source.IPMacVisibilityOnAdapter, ref ChangeBitMask);
+            LastSeenDateTime = CMIOB_BaseOb.Merge(LastSeenDateTime, source.LastSeenDateTime, ref ChangeBitMask);
+            GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.Merge(GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChangeBitMask);
+            WasInitialDetectProcessed = CMIOB_BaseOb.Merge(WasInitialDetectProcessed, source.WasInitialDetectProcessed, ref ChangeBitMask);
+            MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChangeBitMask);
+            IPAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChangeBitMask);
+            SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChangeBitMask);
 
             return ChangeBitMask;
         }

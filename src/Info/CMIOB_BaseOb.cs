@@ -1,9 +1,8 @@
 /*
  * The base of every stored record: its identity (ID, Typ), Description and the signal flag, and
- * the one merge step that all merges share. w takes the source value and counts one change when
- * the two values differ, else keeps the stored one; Changed, MergeString, MergeBase and the
- * three-argument Merge are the same step under other names. CMIOB_VisibilityBaseOb adds the
- * record's Visibility and merges it with the same step.
+ * the one merge step that all merges share. The three-argument Merge takes the source value and
+ * counts one change when the two values differ, else keeps the stored one. CMIOB_VisibilityBaseOb
+ * adds the record's Visibility and merges it with the same step.
  */
 using System;
 using System.Collections.Generic;
@@ -41,7 +40,7 @@ namespace Fendavel.MInfraIS2.Info
         {
         }
 
-        public static T w<T>(T actual, T source, ref int changes)
+        public static T Merge<T>(T actual, T source, ref int changes)
         {
             if (EqualityComparer<T>.Default.Equals(actual, source))
                 return actual;
@@ -49,14 +48,9 @@ namespace Fendavel.MInfraIS2.Info
             return source;
         }
 
-        public static T Changed<T>(T actual, T source, ref int changes) { return w(actual, source, ref changes); }
-        public static string MergeString(string actual, string source, ref int changes) { return w(actual, source, ref changes); }
-        public static T MergeBase<T>(T actual, T source, ref int changes) { return w(actual, source, ref changes); }
-        public static T Merge<T>(T actual, T source, ref int changes) { return w(actual, source, ref changes); }
-
         /// <summary>
-        /// Like w, but two arrays with the same elements in the same order, nulls included, count
-        /// as equal.
+        /// Like Merge, but two arrays with the same elements in the same order, nulls included,
+        /// count as equal.
         /// </summary>
         public static string[] MergeStringArray(string[] actual, string[] source, ref int changes)
         {
@@ -71,7 +65,7 @@ namespace Fendavel.MInfraIS2.Info
         /// </summary>
         public void Merge(CMIOB_BaseOb source, ref int changes)
         {
-            Description = w(Description, source.Description, ref changes);
+            Description = Merge(Description, source.Description, ref changes);
         }
     }
 
@@ -99,7 +93,7 @@ namespace Fendavel.MInfraIS2.Info
         /// </summary>
         public void MergeWithoutLastModifiedTrigger(CMIOB_VisibilityBaseOb source, ref int changes)
         {
-            _Visibility = w(_Visibility, source._Visibility, ref changes);
+            _Visibility = Merge(_Visibility, source._Visibility, ref changes);
             base.Merge(source, ref changes);
         }
     }

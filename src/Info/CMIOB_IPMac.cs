@@ -289,46 +289,46 @@ namespace Fendavel.MInfraIS2.Info
             // caller gets its final value. MacHash, MacAddress and MACAddressNBUnitID are not
             // copied, so the record's identity stays fixed.
             int ChangesBitMask = 0;
-            this.IPAddress = w(this.IPAddress, source.IPAddress, ref ChangesBitMask);
-            this.IPAddressSubnetMask = w(this.IPAddressSubnetMask, source.IPAddressSubnetMask, ref ChangesBitMask);
+            this.IPAddress = Merge(this.IPAddress, source.IPAddress, ref ChangesBitMask);
+            this.IPAddressSubnetMask = Merge(this.IPAddressSubnetMask, source.IPAddressSubnetMask, ref ChangesBitMask);
             // A stored null unit ID next to a non-null one in the source is only logged. The
             // stored value stays, which keeps it consistent with MacHash.
             if ((this.MACAddressNBUnitID.IsNull()) && (!source.MACAddressNBUnitID.IsNull()))
             {
                 OutputHelper.WriteLine("Fehler bei MacAddress" + this.MACAddressNBUnitID.ToString());
             }
-            this.RTT = w(this.RTT, source.RTT, ref ChangesBitMask);
-            this.NodeTyp = w(this.NodeTyp, source.NodeTyp, ref ChangesBitMask);
-            this.DeviceIDAdapterLastSeen_Ref = w(this.DeviceIDAdapterLastSeen_Ref, source.DeviceIDAdapterLastSeen_Ref, ref ChangesBitMask);
-            this.MacAddressAdapterLastSeen_Ref = w(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChangesBitMask);
-            this.IPAdapterLastSeen_Ref = w(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChangesBitMask);
-            this.DefaultIPGatewayIPv4 = w(this.DefaultIPGatewayIPv4, source.DefaultIPGatewayIPv4, ref ChangesBitMask);
+            this.RTT = Merge(this.RTT, source.RTT, ref ChangesBitMask);
+            this.NodeTyp = Merge(this.NodeTyp, source.NodeTyp, ref ChangesBitMask);
+            this.DeviceIDAdapterLastSeen_Ref = Merge(this.DeviceIDAdapterLastSeen_Ref, source.DeviceIDAdapterLastSeen_Ref, ref ChangesBitMask);
+            this.MacAddressAdapterLastSeen_Ref = Merge(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChangesBitMask);
+            this.IPAdapterLastSeen_Ref = Merge(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChangesBitMask);
+            this.DefaultIPGatewayIPv4 = Merge(this.DefaultIPGatewayIPv4, source.DefaultIPGatewayIPv4, ref ChangesBitMask);
             // The share and printer lists, adapters, UPnP and network entries each merge through
             // their own list routine and add to the same counter.
             this.NBShareList = NBShareList.MergeNBShareList(this.NBShareList, source.NBShareList, ref ChangesBitMask);
             this.NBPrinter = NBShareList.MergeNBPrinter(this.NBPrinter, source.NBPrinter, ref ChangesBitMask);
-            this.NBServerType = w(this.NBServerType, source.NBServerType, ref ChangesBitMask);
-            this.IsUnix = w(this.IsUnix, source.IsUnix, ref ChangesBitMask);
-            this.OperationSystem = w(this.OperationSystem, source.OperationSystem, ref ChangesBitMask);
-            this.MajorVersion = w(this.MajorVersion, source.MajorVersion, ref ChangesBitMask);
-            this.MinorVersion = w(this.MinorVersion, source.MinorVersion, ref ChangesBitMask);
-            this.NBName = w(this.NBName, source.NBName, ref ChangesBitMask);
-            this.NBWorkGroupOrDomain = w(this.NBWorkGroupOrDomain, source.NBWorkGroupOrDomain, ref ChangesBitMask);
-            this.NetBiosComment = w(this.NetBiosComment, source.NetBiosComment, ref ChangesBitMask);
-            this.SystemType = w(this.SystemType, source.SystemType, ref ChangesBitMask);
-            this.CompType = w(this.CompType, source.CompType, ref ChangesBitMask);
-            this.DNSName = w(this.DNSName, source.DNSName, ref ChangesBitMask);
+            this.NBServerType = Merge(this.NBServerType, source.NBServerType, ref ChangesBitMask);
+            this.IsUnix = Merge(this.IsUnix, source.IsUnix, ref ChangesBitMask);
+            this.OperationSystem = Merge(this.OperationSystem, source.OperationSystem, ref ChangesBitMask);
+            this.MajorVersion = Merge(this.MajorVersion, source.MajorVersion, ref ChangesBitMask);
+            this.MinorVersion = Merge(this.MinorVersion, source.MinorVersion, ref ChangesBitMask);
+            this.NBName = Merge(this.NBName, source.NBName, ref ChangesBitMask);
+            this.NBWorkGroupOrDomain = Merge(this.NBWorkGroupOrDomain, source.NBWorkGroupOrDomain, ref ChangesBitMask);
+            this.NetBiosComment = Merge(this.NetBiosComment, source.NetBiosComment, ref ChangesBitMask);
+            this.SystemType = Merge(this.SystemType, source.SystemType, ref ChangesBitMask);
+            this.CompType = Merge(this.CompType, source.CompType, ref ChangesBitMask);
+            this.DNSName = Merge(this.DNSName, source.DNSName, ref ChangesBitMask);
             // Nested HttpInfo, HomePlugInfo and UpdateInfo go through the null-aware helpers
             // further down.
             this.HttpInfo = merge_HttpInfo(this.HttpInfo, source.HttpInfo, ref ChangesBitMask);
             this.HomePlugInfo = merge_HomePlugInfo(this.HomePlugInfo, source.HomePlugInfo, ref ChangesBitMask);
-            this.LastSeenDateTime = w(this.LastSeenDateTime, source.LastSeenDateTime, ref ChangesBitMask);
+            this.LastSeenDateTime = Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref ChangesBitMask);
             this.Adapter_RefList = Adapter_RefList.MergeAdapter_RefList(this.Adapter_RefList, source.Adapter_RefList, ref ChangesBitMask);
             this.UpdateInfo = merge_UpdateInfo (this.UpdateInfo, source.UpdateInfo, ref ChangesBitMask);
             this.UPnP_RefList = UPnP_RefList.MergeUPnP_RefList (this.UPnP_RefList, source.UPnP_RefList, ref ChangesBitMask);
-            this.LastChangeToDetected = w(this.LastChangeToDetected, source.LastChangeToDetected, ref ChangesBitMask);
-            this.LastActiveChangeToNotDetected = w(this.LastActiveChangeToNotDetected, source.LastActiveChangeToNotDetected, ref ChangesBitMask);
-            this.LastVisibleState = w(this.LastVisibleState, source.LastVisibleState, ref ChangesBitMask);
+            this.LastChangeToDetected = Merge(this.LastChangeToDetected, source.LastChangeToDetected, ref ChangesBitMask);
+            this.LastActiveChangeToNotDetected = Merge(this.LastActiveChangeToNotDetected, source.LastActiveChangeToNotDetected, ref ChangesBitMask);
+            this.LastVisibleState = Merge(this.LastVisibleState, source.LastVisibleState, ref ChangesBitMask);
             // Network entries must be merged before calc_HostChanges runs, because the host flags
             // are derived from them.
             this.Network_RefList = Network_RefList.MergeNetwork_RefList (this.Network_RefList, source.Network_RefList, ref ChangesBitMask);

@@ -95,10 +95,10 @@ namespace Fendavel.MInfraIS2.Info
         {
             Int32 Count = 0;
             Wind32_ShareList = MergeStringArray(Wind32_ShareList, source.Wind32_ShareList, ref Count);
-            Firewall = MergeString(Firewall, source.Firewall, ref Count);
-            User = MergeString(User, source.User, ref Count);
-            MachineName = MergeString(MachineName, source.MachineName, ref Count);
-            WorkGroupOrDomain = MergeString(WorkGroupOrDomain, source.WorkGroupOrDomain, ref Count);
+            Firewall = Merge(Firewall, source.Firewall, ref Count);
+            User = Merge(User, source.User, ref Count);
+            MachineName = Merge(MachineName, source.MachineName, ref Count);
+            WorkGroupOrDomain = Merge(WorkGroupOrDomain, source.WorkGroupOrDomain, ref Count);
             LocShareList = Merge_Local_Share_List(LocShareList, source.LocShareList, ref Count);
             LocDriveList = Merge_Local_Mapped_Drive_List(LocDriveList, source.LocDriveList, ref Count);
             //only called to round things off not to calculate

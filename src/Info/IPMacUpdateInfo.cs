@@ -52,10 +52,10 @@ namespace Fendavel.MInfraIS2.Info
             Boolean rt = false;
             int l_changes = 0; // will be increment, if any change is detected
 
-            this.FWUpdateState = CMIOB_BaseOb.w(this.FWUpdateState, source.FWUpdateState, ref l_changes);
-            this.FWUpdateDeviceActVersion = CMIOB_BaseOb.w(this.FWUpdateDeviceActVersion, source.FWUpdateDeviceActVersion, ref l_changes);
-            this.FWUpdateDeviceNewVersion = CMIOB_BaseOb.w(this.FWUpdateDeviceNewVersion, source.FWUpdateDeviceNewVersion, ref l_changes);
-            this.LastRead = CMIOB_BaseOb.w(this.LastRead, source.LastRead, ref l_changes);
+            this.FWUpdateState = CMIOB_BaseOb.Merge(this.FWUpdateState, source.FWUpdateState, ref l_changes);
+            this.FWUpdateDeviceActVersion = CMIOB_BaseOb.Merge(this.FWUpdateDeviceActVersion, source.FWUpdateDeviceActVersion, ref l_changes);
+            this.FWUpdateDeviceNewVersion = CMIOB_BaseOb.Merge(this.FWUpdateDeviceNewVersion, source.FWUpdateDeviceNewVersion, ref l_changes);
+            this.LastRead = CMIOB_BaseOb.Merge(this.LastRead, source.LastRead, ref l_changes);
 
 
             if (l_changes > 0)

@@ -6,8 +6,8 @@
  * to not yet processed and NotInit and drops entries with short adapter IDs. Lists from storage
  * are then combined with Merge, kept current with Add and UpdateState, and queried with Find,
  * IsDetectedOnAdapter, IsDetectedStillInList and GetDetectedOnAdapter. Network_Ref holds one
- * gateway's state and merges field by field through CMIOB_BaseOb.w, which collects a change count
- * in a shared ref counter.
+ * gateway's state and merges field by field through CMIOB_BaseOb.Merge, which collects a change
+ * count in a shared ref counter.
  */
 using System;
 using System.Collections.Generic;
@@ -571,21 +571,21 @@ namespace Fendavel.MInfraIS2.Info
     /// <returns></returns>
     public int Merge( Network_Ref source )
     {
-      // ret is passed by reference through every CMIOB_BaseOb.w call, so it gathers the outcome of
-      // all fields, and zero is returned for a null source.
+      // ret is passed by reference through every CMIOB_BaseOb.Merge call, so it gathers the outcome
+      // of all fields, and zero is returned for a null source.
       int ret = 0;
       if ( source == null ) return 0;
-      VisibleState = CMIOB_BaseOb.w(VisibleState,source.VisibleState, ref ret);
+      VisibleState = CMIOB_BaseOb.Merge(VisibleState,source.VisibleState, ref ret);
       // Change bits wird neue gesetzt wer sich verändert hat.
       Changes = IPMacChangeFlags.none;
-      // The timestamps are compared before w combines them, because after that call the old value
-      // is gone.
+      // The timestamps are compared before Merge combines them, because after that call the old
+      // value is gone.
       if ( LastChangeToDetected != source.LastChangeToDetected ) Changes = Changes | IPMacChangeFlags.LastChangeToDetected;
-      LastChangeToDetected = CMIOB_BaseOb.w(LastChangeToDetected,source.LastChangeToDetected, ref ret);
+      LastChangeToDetected = CMIOB_BaseOb.Merge(LastChangeToDetected,source.LastChangeToDetected, ref ret);
       if ( LastActiveChangeToNotDetected != source.LastActiveChangeToNotDetected ) Changes = Changes | IPMacChangeFlags.LastActiveChangeToNotDetected;
-      LastActiveChangeToNotDetected = CMIOB_BaseOb.w(LastActiveChangeToNotDetected,source.LastActiveChangeToNotDetected, ref ret);
-      LastSeenDateTime = CMIOB_BaseOb.w(LastSeenDateTime,source.LastSeenDateTime, ref ret);
-      WasInitialDetectProcessed = CMIOB_BaseOb.w(WasInitialDetectProcessed,source.WasInitialDetectProcessed, ref ret);
+      LastActiveChangeToNotDetected = CMIOB_BaseOb.Merge(LastActiveChangeToNotDetected,source.LastActiveChangeToNotDetected, ref ret);
+      LastSeenDateTime = CMIOB_BaseOb.Merge(LastSeenDateTime,source.LastSeenDateTime, ref ret);
+      WasInitialDetectProcessed = CMIOB_BaseOb.Merge(WasInitialDetectProcessed,source.WasInitialDetectProcessed, ref ret);
       return ret;
     }
 

@@ -2,7 +2,7 @@
  * Defines serializable data contracts for inventory records, together with the logic that merges a
  * newer copy into a stored one. Each merge takes a target and a source. When both exist, the
  * target object is kept; a null target adopts the source reference, and a null source turns the
- * result into null. Field-level merges pass every field through CMIOB_BaseOb.w into a local
+ * result into null. Field-level merges pass every field through CMIOB_BaseOb.Merge into a local
  * counter and report a change only when that counter ends above zero. List merges pair entries by
  * a key (share name, PLC MAC or UDN), merge each pair in place, keep only the matched target
  * entries and append unmatched source entries. NBShareList also keeps a hash text of its shares
@@ -460,7 +460,7 @@ namespace Fendavel.MInfraIS2.Info
         }
 
         /// <summary>
-        /// Merges source into this object field by field through CMIOB_BaseOb.w, writing each
+        /// Merges source into this object field by field through CMIOB_BaseOb.Merge, writing each
         /// result back to its field. A local counter collects across all eight fields and is added
         /// to the caller's ChangesBitMask only when it ends above zero, which is also when true is
         /// returned. source is read without a null check, so it must be non-null.
@@ -469,14 +469,14 @@ namespace Fendavel.MInfraIS2.Info
         {
             bool bMerged = false;
             int ChangesBitMask_Self = 0;
-            this.Device = CMIOB_BaseOb.w<HTTPDeviceType>(this.Device, source.Device, ref ChangesBitMask_Self);
-            this.ReqResult = CMIOB_BaseOb.w<HttpReqResult>(this.ReqResult, source.ReqResult, ref ChangesBitMask_Self);
-            this.StartPageTitle = CMIOB_BaseOb.w(this.StartPageTitle, source.StartPageTitle, ref ChangesBitMask_Self);
-            this.StartPageContent = CMIOB_BaseOb.w(this.StartPageContent, source.StartPageContent, ref ChangesBitMask_Self);
-            this.StartPageContentType = CMIOB_BaseOb.w(this.StartPageContentType, source.StartPageContentType, ref ChangesBitMask_Self);
-            this.HttpPort = CMIOB_BaseOb.w(this.HttpPort, source.HttpPort, ref ChangesBitMask_Self);
-            this.IsSpecialDetect = CMIOB_BaseOb.w<bool>(this.IsSpecialDetect, source.IsSpecialDetect, ref ChangesBitMask_Self);
-            this.SpecialType = CMIOB_BaseOb.w(this.SpecialType, source.SpecialType, ref ChangesBitMask_Self);
+            this.Device = CMIOB_BaseOb.Merge(this.Device, source.Device, ref ChangesBitMask_Self);
+            this.ReqResult = CMIOB_BaseOb.Merge(this.ReqResult, source.ReqResult, ref ChangesBitMask_Self);
+            this.StartPageTitle = CMIOB_BaseOb.Merge(this.StartPageTitle, source.StartPageTitle, ref ChangesBitMask_Self);
+            this.StartPageContent = CMIOB_BaseOb.Merge(this.StartPageContent, source.StartPageContent, ref ChangesBitMask_Self);
+            this.StartPageContentType = CMIOB_BaseOb.Merge(this.StartPageContentType, source.StartPageContentType, ref ChangesBitMask_Self);
+            this.HttpPort = CMIOB_BaseOb.Merge(this.HttpPort, source.HttpPort, ref ChangesBitMask_Self);
+            this.IsSpecialDetect = CMIOB_BaseOb.Merge(this.IsSpecialDetect, source.IsSpecialDetect, ref ChangesBitMask_Self);
+            this.SpecialType = CMIOB_BaseOb.Merge(this.SpecialType, source.SpecialType, ref ChangesBitMask_Self);
             // A local count of zero or less leaves both the caller's counter and the result
             // unchanged.
             if (ChangesBitMask_Self > 0)
@@ -529,7 +529,7 @@ namespace Fendavel.MInfraIS2.Info
 
         #region internal methods
         /// <summary>
-        /// Passes two simple fields through CMIOB_BaseOb.w, then the three nested parts through
+        /// Passes two simple fields through CMIOB_BaseOb.Merge, then the three nested parts through
         /// MergeItem, all feeding one local counter. That counter is added to the caller's and
         /// turned into the return value once it is positive. When both sides have a nested part,
         /// the target's part is merged in place. source must be non-null.
@@ -539,8 +539,8 @@ namespace Fendavel.MInfraIS2.Info
             bool bMerged = false;
             int ChangesBitMask_Self = 0;
 
-            this.description = CMIOB_BaseOb.w(this.description, source.description, ref ChangesBitMask_Self);
-            this.HomePlugModel = CMIOB_BaseOb.w<HomePlugModel>(this.HomePlugModel, source.HomePlugModel, ref ChangesBitMask_Self);
+            this.description = CMIOB_BaseOb.Merge(this.description, source.description, ref ChangesBitMask_Self);
+            this.HomePlugModel = CMIOB_BaseOb.Merge(this.HomePlugModel, source.HomePlugModel, ref ChangesBitMask_Self);
 
             // PlcVersion and PlcInfo add their own field counts to the shared counter, so one call
             // can raise it by several.
@@ -741,10 +741,10 @@ namespace Fendavel.MInfraIS2.Info
         {
             bool bMerged = false;
             int ChangesBitMask_Self = 0;
-            this.hardware = CMIOB_BaseOb.w(this.hardware, source.hardware, ref ChangesBitMask_Self);
-            this.firmware = CMIOB_BaseOb.w(this.firmware, source.firmware, ref ChangesBitMask_Self);
-            this.status = CMIOB_BaseOb.w<PlcStatus>(this.status, source.status, ref ChangesBitMask_Self);
-            this.LastRead = CMIOB_BaseOb.w<System.DateTime>(this.LastRead, source.LastRead, ref ChangesBitMask_Self);
+            this.hardware = CMIOB_BaseOb.Merge(this.hardware, source.hardware, ref ChangesBitMask_Self);
+            this.firmware = CMIOB_BaseOb.Merge(this.firmware, source.firmware, ref ChangesBitMask_Self);
+            this.status = CMIOB_BaseOb.Merge(this.status, source.status, ref ChangesBitMask_Self);
+            this.LastRead = CMIOB_BaseOb.Merge(this.LastRead, source.LastRead, ref ChangesBitMask_Self);
             if (ChangesBitMask_Self > 0)
             {
                 ChangesBitMask += ChangesBitMask_Self;
@@ -798,16 +798,16 @@ namespace Fendavel.MInfraIS2.Info
             bool bMerged = false;
             int ChangesBitMask_Self = 0;
 
-            this.pib_version = CMIOB_BaseOb.w(this.pib_version, source.pib_version, ref ChangesBitMask_Self);
-            this.dak = CMIOB_BaseOb.w(this.dak, source.dak, ref ChangesBitMask_Self);
-            this.mfg = CMIOB_BaseOb.w(this.mfg, source.mfg, ref ChangesBitMask_Self);
-            this.usr = CMIOB_BaseOb.w(this.usr, source.usr, ref ChangesBitMask_Self);
-            this.nmk = CMIOB_BaseOb.w(this.nmk, source.nmk, ref ChangesBitMask_Self);
-            this.net = CMIOB_BaseOb.w(this.net, source.net, ref ChangesBitMask_Self);
-            this.nid = CMIOB_BaseOb.w(this.nid, source.nid, ref ChangesBitMask_Self);
-            this.cco = CMIOB_BaseOb.w(this.cco, source.cco, ref ChangesBitMask_Self);
-            this.mdu = CMIOB_BaseOb.w(this.mdu, source.mdu, ref ChangesBitMask_Self);
-            this.LastRead = CMIOB_BaseOb.w<System.DateTime>(this.LastRead, source.LastRead, ref ChangesBitMask_Self);
+            this.pib_version = CMIOB_BaseOb.Merge(this.pib_version, source.pib_version, ref ChangesBitMask_Self);
+            this.dak = CMIOB_BaseOb.Merge(this.dak, source.dak, ref ChangesBitMask_Self);
+            this.mfg = CMIOB_BaseOb.Merge(this.mfg, source.mfg, ref ChangesBitMask_Self);
+            this.usr = CMIOB_BaseOb.Merge(this.usr, source.usr, ref ChangesBitMask_Self);
+            this.nmk = CMIOB_BaseOb.Merge(this.nmk, source.nmk, ref ChangesBitMask_Self);
+            this.net = CMIOB_BaseOb.Merge(this.net, source.net, ref ChangesBitMask_Self);
+            this.nid = CMIOB_BaseOb.Merge(this.nid, source.nid, ref ChangesBitMask_Self);
+            this.cco = CMIOB_BaseOb.Merge(this.cco, source.cco, ref ChangesBitMask_Self);
+            this.mdu = CMIOB_BaseOb.Merge(this.mdu, source.mdu, ref ChangesBitMask_Self);
+            this.LastRead = CMIOB_BaseOb.Merge(this.LastRead, source.LastRead, ref ChangesBitMask_Self);
 
             if (ChangesBitMask_Self > 0)
             {
@@ -933,7 +933,7 @@ namespace Fendavel.MInfraIS2.Info
                     this.PlcPhyRates = merged.ToArray();
                     // Local counter for the LastRead step alone; it serves only to set bMerged.
                     int ChangesBitMask = 0;
-                    this.LastRead = CMIOB_BaseOb.w<System.DateTime>(this.LastRead, source.LastRead, ref ChangesBitMask);
+                    this.LastRead = CMIOB_BaseOb.Merge(this.LastRead, source.LastRead, ref ChangesBitMask);
                     if (ChangesBitMask > 0)
                         bMerged = true;
                 }
@@ -1014,8 +1014,8 @@ namespace Fendavel.MInfraIS2.Info
         public int Merge(PlcPhyRate source)
         {
             int ChangesBitMask = 0;
-            this.tx = CMIOB_BaseOb.w<int>(this.tx, source.tx, ref ChangesBitMask);
-            this.rx = CMIOB_BaseOb.w<int>(this.rx, source.rx, ref ChangesBitMask);
+            this.tx = CMIOB_BaseOb.Merge(this.tx, source.tx, ref ChangesBitMask);
+            this.rx = CMIOB_BaseOb.Merge(this.rx, source.rx, ref ChangesBitMask);
             return ChangesBitMask;
         }
         
@@ -1175,7 +1175,7 @@ namespace Fendavel.MInfraIS2.Info
         public int Merge(UPnP_Ref source)
         {
             // A null source changes nothing and returns 0. Otherwise every field except
-            // UPnP_UDNRef, the identity used by DBEqual, goes through CMIOB_BaseOb.w into one
+            // UPnP_UDNRef, the identity used by DBEqual, goes through CMIOB_BaseOb.Merge into one
             // counter, which is returned. The raw UPnPDetectTypeExValue is merged rather than
             // DeviceEx, so numbers without a named member are carried over unchanged.
             int ChChangesBitMask = 0;
@@ -1185,15 +1185,15 @@ namespace Fendavel.MInfraIS2.Info
             }
             else
             {
-                this.Device = CMIOB_BaseOb.w<UPnPDetectType>(this.Device, source.Device, ref ChChangesBitMask);
-                this.FriendlyName = CMIOB_BaseOb.w(this.FriendlyName, source.FriendlyName, ref ChChangesBitMask);
-                this.LastSeenDateTime = CMIOB_BaseOb.w<System.DateTime>(this.LastSeenDateTime, source.LastSeenDateTime, ref ChChangesBitMask);
-                this.VisibilityOnUPnP = CMIOB_BaseOb.w<Visibility>(this.VisibilityOnUPnP, source.VisibilityOnUPnP, ref ChChangesBitMask);
-                this.GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.w(this.GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChChangesBitMask);
-                this.MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.w(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.IPAdapterLastSeen_Ref = CMIOB_BaseOb.w(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.w(this.SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.UPnPDetectTypeExValue = CMIOB_BaseOb.w<uint>(this.UPnPDetectTypeExValue, source.UPnPDetectTypeExValue, ref ChChangesBitMask);
+                this.Device = CMIOB_BaseOb.Merge(this.Device, source.Device, ref ChChangesBitMask);
+                this.FriendlyName = CMIOB_BaseOb.Merge(this.FriendlyName, source.FriendlyName, ref ChChangesBitMask);
+                this.LastSeenDateTime = CMIOB_BaseOb.Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref ChChangesBitMask);
+                this.VisibilityOnUPnP = CMIOB_BaseOb.Merge(this.VisibilityOnUPnP, source.VisibilityOnUPnP, ref ChChangesBitMask);
+                this.GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.Merge(this.GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChChangesBitMask);
+                this.MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChChangesBitMask);
+                this.IPAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChChangesBitMask);
+                this.SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChChangesBitMask);
+                this.UPnPDetectTypeExValue = CMIOB_BaseOb.Merge(this.UPnPDetectTypeExValue, source.UPnPDetectTypeExValue, ref ChChangesBitMask);
                 return ChChangesBitMask;
             }
         }

@@ -106,13 +106,13 @@ namespace Fendavel.MInfraIS2.Info
             // added to the caller's counter.
             Boolean rt = false;
             int l_changes = 0; // will be increment, if any change is detected
-            this.Comment = Info.CMIOB_BaseOb.w(this.Comment, source.Comment, ref l_changes);
-            this.FreeBytesAvailable = Info.CMIOB_BaseOb.w(this.FreeBytesAvailable, source.FreeBytesAvailable, ref l_changes);
-            this.TotalNumBytes = Info.CMIOB_BaseOb.w(this.TotalNumBytes, source.TotalNumBytes, ref l_changes);
-            this.TotalNumFreeBytes = Info.CMIOB_BaseOb.w(this.TotalNumFreeBytes, source.TotalNumFreeBytes, ref l_changes);
-            this.ShareLocalPath = Info.CMIOB_BaseOb.w(this.ShareLocalPath, source.ShareLocalPath, ref l_changes);
-            this.IsSeen = Info.CMIOB_BaseOb.w(this.IsSeen, source.IsSeen, ref l_changes);
-            this.LastSeenDateTime = Info.CMIOB_BaseOb.w(this.LastSeenDateTime, source.LastSeenDateTime, ref l_changes);
+            this.Comment = CMIOB_BaseOb.Merge(this.Comment, source.Comment, ref l_changes);
+            this.FreeBytesAvailable = CMIOB_BaseOb.Merge(this.FreeBytesAvailable, source.FreeBytesAvailable, ref l_changes);
+            this.TotalNumBytes = CMIOB_BaseOb.Merge(this.TotalNumBytes, source.TotalNumBytes, ref l_changes);
+            this.TotalNumFreeBytes = CMIOB_BaseOb.Merge(this.TotalNumFreeBytes, source.TotalNumFreeBytes, ref l_changes);
+            this.ShareLocalPath = CMIOB_BaseOb.Merge(this.ShareLocalPath, source.ShareLocalPath, ref l_changes);
+            this.IsSeen = CMIOB_BaseOb.Merge(this.IsSeen, source.IsSeen, ref l_changes);
+            this.LastSeenDateTime = CMIOB_BaseOb.Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref l_changes);
             // Changes is cleared first so flags from an earlier merge do not linger.
             this.Changes = 0;
             // Each timestamp is compared before it is overwritten, since after the copy the two
@@ -120,10 +120,10 @@ namespace Fendavel.MInfraIS2.Info
             // sets that flag; equal values leave it clear.
             if( this.LastChangeToDetected != source.LastChangeToDetected )
                 this.Changes |= NBShareChangeFlags.LastChangeToDetected;
-            this.LastChangeToDetected = Info.CMIOB_BaseOb.w(this.LastChangeToDetected, source.LastChangeToDetected, ref l_changes);
+            this.LastChangeToDetected = CMIOB_BaseOb.Merge(this.LastChangeToDetected, source.LastChangeToDetected, ref l_changes);
             if( this.LastActiveChangeToNotDetected != source.LastActiveChangeToNotDetected)
                 this.Changes |= NBShareChangeFlags.LastActiveChangeToNotDetected;
-            this.LastActiveChangeToNotDetected = Info.CMIOB_BaseOb.w(this.LastActiveChangeToNotDetected, source.LastActiveChangeToNotDetected, ref l_changes);
+            this.LastActiveChangeToNotDetected = CMIOB_BaseOb.Merge(this.LastActiveChangeToNotDetected, source.LastActiveChangeToNotDetected, ref l_changes);
             if (l_changes > 0)
             {
                 ChangesBitMask += l_changes;

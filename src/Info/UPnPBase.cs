@@ -86,12 +86,12 @@ namespace Fendavel.MInfraIS2.Info
         {
             Int32 Count = 0;
 
-            MimeType = CMIOB_BaseOb.MergeString(MimeType, source.MimeType, ref Count);
-            Width = CMIOB_BaseOb.MergeBase<Int32>(Width, source.Width, ref Count);
-            Height = CMIOB_BaseOb.MergeBase<Int32>(Height, source.Height, ref Count);
-            Depth = CMIOB_BaseOb.MergeBase<Int32>(Depth, source.Depth, ref Count);
-            LocalPath = CMIOB_BaseOb.MergeString(LocalPath, source.LocalPath, ref Count);
-            DownloadError = CMIOB_BaseOb.MergeBase<SystemErrorCodes>(DownloadError, source.DownloadError, ref Count);
+            MimeType = CMIOB_BaseOb.Merge(MimeType, source.MimeType, ref Count);
+            Width = CMIOB_BaseOb.Merge(Width, source.Width, ref Count);
+            Height = CMIOB_BaseOb.Merge(Height, source.Height, ref Count);
+            Depth = CMIOB_BaseOb.Merge(Depth, source.Depth, ref Count);
+            LocalPath = CMIOB_BaseOb.Merge(LocalPath, source.LocalPath, ref Count);
+            DownloadError = CMIOB_BaseOb.Merge(DownloadError, source.DownloadError, ref Count);
             return Count;
         }
     }
@@ -291,9 +291,9 @@ namespace Fendavel.MInfraIS2.Info
         public Int32 Merge(DLNADeviceDoc source)
         {
             Int32 Count = 0;
-            DevCapability = CMIOB_BaseOb.MergeString(DevCapability, source.DevCapability, ref Count);
-            MajorVersion = CMIOB_BaseOb.MergeBase<Int32>(MajorVersion, source.MajorVersion, ref Count);
-            MinorVersion = CMIOB_BaseOb.MergeBase<Int32>(MinorVersion, source.MinorVersion, ref Count);
+            DevCapability = CMIOB_BaseOb.Merge(DevCapability, source.DevCapability, ref Count);
+            MajorVersion = CMIOB_BaseOb.Merge(MajorVersion, source.MajorVersion, ref Count);
+            MinorVersion = CMIOB_BaseOb.Merge(MinorVersion, source.MinorVersion, ref Count);
             return Count;
         }
     }
