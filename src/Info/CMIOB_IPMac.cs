@@ -573,12 +573,12 @@ namespace Fendavel.MInfraIS2.Info
             if (string.IsNullOrEmpty(gatewayMacAddress))
                 gatewayMacAddress = MACAddress.Null.ToString();
 
-                Network_Ref nebye = Network_RefList.Get_Network_Ref(gatewayMacAddress);
-                if (nebye != null)
+                Network_Ref networkRef = Network_RefList.Get_Network_Ref(gatewayMacAddress);
+                if (networkRef != null)
                 {
                     // The entry's state is read before the update, because only a Detected to
                     // NotDetected transition changes the host-level fields.
-                    Visibility orgvi = nebye.VisibleState;
+                    Visibility orgvi = networkRef.VisibleState;
                     Network_RefList.Update_wMacAddressExists(gatewayMacAddress, Visibility.NotDetected, timestamp, true);
                     if (orgvi == /* IPMac */ Visibility.Detected)
                     {
@@ -586,7 +586,7 @@ namespace Fendavel.MInfraIS2.Info
                         LastActiveChangeToNotDetected = timestamp;
                         // The host takes the entry's own LastChangeToDetected, so both hold the
                         // same time of appearance for this gateway.
-                        LastChangeToDetected = nebye.LastChangeToDetected;
+                        LastChangeToDetected = networkRef.LastChangeToDetected;
                     }
 
                     // Returns true whenever an entry existed, even if it was already NotDetected.
@@ -607,10 +607,10 @@ namespace Fendavel.MInfraIS2.Info
                         {
                             LastVisibleState = Visibility.NotDetected;
                             LastActiveChangeToNotDetected = timestamp;
-                            nebye = Network_RefList.Get_Network_Ref(gatewayMacAddress);
-                            if (nebye != null)
+                            networkRef = Network_RefList.Get_Network_Ref(gatewayMacAddress);
+                            if (networkRef != null)
                             {
-                                LastChangeToDetected = nebye.LastChangeToDetected;
+                                LastChangeToDetected = networkRef.LastChangeToDetected;
                             }
                             else
                             {
@@ -633,10 +633,10 @@ namespace Fendavel.MInfraIS2.Info
 
             if (string.IsNullOrEmpty(gatewayMacAddress))
                 gatewayMacAddress = MACAddress.Null.ToString();
-            Network_Ref nebye = Network_RefList.Get_Network_Ref(gatewayMacAddress);
-            if (nebye != null)
+            Network_Ref networkRef = Network_RefList.Get_Network_Ref(gatewayMacAddress);
+            if (networkRef != null)
             {
-                Visibility orgvi = nebye.VisibleState;
+                Visibility orgvi = networkRef.VisibleState;
                 Network_RefList.Update_wMacAddressExists(gatewayMacAddress, Visibility.Detected, timestamp, true);
                 // Only a transition from a non-Detected state stamps LastChangeToDetected, so
                 // repeated detections leave the first timestamp in place.
@@ -644,7 +644,7 @@ namespace Fendavel.MInfraIS2.Info
                 {
                     LastVisibleState = Visibility.Detected;
                     LastChangeToDetected = timestamp;
-                    LastActiveChangeToNotDetected = nebye.LastActiveChangeToNotDetected;
+                    LastActiveChangeToNotDetected = networkRef.LastActiveChangeToNotDetected;
                 }
 
 
@@ -663,9 +663,9 @@ namespace Fendavel.MInfraIS2.Info
                     {
                         LastVisibleState = Visibility.Detected;
                         LastChangeToDetected = timestamp;
-                        nebye = Network_RefList.Get_Network_Ref(gatewayMacAddress);
-                        if (nebye != null)
-                            LastActiveChangeToNotDetected = nebye.LastActiveChangeToNotDetected;
+                        networkRef = Network_RefList.Get_Network_Ref(gatewayMacAddress);
+                        if (networkRef != null)
+                            LastActiveChangeToNotDetected = networkRef.LastActiveChangeToNotDetected;
                         else
                             LastActiveChangeToNotDetected = DateTime.MinValue;
                     }

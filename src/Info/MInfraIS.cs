@@ -429,7 +429,7 @@ namespace Fendavel.MInfraIS2.Info
     /// </summary>
     public Adapter_Ref[] GetDetectedOnAdapter(string excludeadapterID)
     {
-      List<Adapter_Ref> arourceliste = new List<Adapter_Ref>();
+      List<Adapter_Ref> detectedList = new List<Adapter_Ref>();
       lock (SyncRoot)
       {
         // Wir gehen die Adapter liste durch.
@@ -443,11 +443,11 @@ namespace Fendavel.MInfraIS2.Info
             if ( refentry.IPMacVisibilityOnAdapter != Visibility.Detected ) continue;
 
             // detectierten Adapter merken.
-            arourceliste.Add( refentry );
+            detectedList.Add( refentry );
           }
         }
       }
-      return arourceliste.ToArray();
+      return detectedList.ToArray();
     }
   }
 

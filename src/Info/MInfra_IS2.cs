@@ -1178,23 +1178,23 @@ namespace Fendavel.MInfraIS2.Info
             // UPnP_UDNRef, the identity used by DBEqual, goes through CMIOB_BaseOb.Merge into one
             // counter, which is returned. The raw UPnPDetectTypeExValue is merged rather than
             // DeviceEx, so numbers without a named member are carried over unchanged.
-            int ChChangesBitMask = 0;
+            int ChangesBitMask = 0;
             if (source == null)
             {
                 return 0;
             }
             else
             {
-                this.Device = CMIOB_BaseOb.Merge(this.Device, source.Device, ref ChChangesBitMask);
-                this.FriendlyName = CMIOB_BaseOb.Merge(this.FriendlyName, source.FriendlyName, ref ChChangesBitMask);
-                this.LastSeenDateTime = CMIOB_BaseOb.Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref ChChangesBitMask);
-                this.VisibilityOnUPnP = CMIOB_BaseOb.Merge(this.VisibilityOnUPnP, source.VisibilityOnUPnP, ref ChChangesBitMask);
-                this.GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.Merge(this.GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChChangesBitMask);
-                this.MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.IPAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChChangesBitMask);
-                this.UPnPDetectTypeExValue = CMIOB_BaseOb.Merge(this.UPnPDetectTypeExValue, source.UPnPDetectTypeExValue, ref ChChangesBitMask);
-                return ChChangesBitMask;
+                this.Device = CMIOB_BaseOb.Merge(this.Device, source.Device, ref ChangesBitMask);
+                this.FriendlyName = CMIOB_BaseOb.Merge(this.FriendlyName, source.FriendlyName, ref ChangesBitMask);
+                this.LastSeenDateTime = CMIOB_BaseOb.Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref ChangesBitMask);
+                this.VisibilityOnUPnP = CMIOB_BaseOb.Merge(this.VisibilityOnUPnP, source.VisibilityOnUPnP, ref ChangesBitMask);
+                this.GatewayMacAddressLastSeen_Ref = CMIOB_BaseOb.Merge(this.GatewayMacAddressLastSeen_Ref, source.GatewayMacAddressLastSeen_Ref, ref ChangesBitMask);
+                this.MacAddressAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.MacAddressAdapterLastSeen_Ref, source.MacAddressAdapterLastSeen_Ref, ref ChangesBitMask);
+                this.IPAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.IPAdapterLastSeen_Ref, source.IPAdapterLastSeen_Ref, ref ChangesBitMask);
+                this.SubnetAdapterLastSeen_Ref = CMIOB_BaseOb.Merge(this.SubnetAdapterLastSeen_Ref, source.SubnetAdapterLastSeen_Ref, ref ChangesBitMask);
+                this.UPnPDetectTypeExValue = CMIOB_BaseOb.Merge(this.UPnPDetectTypeExValue, source.UPnPDetectTypeExValue, ref ChangesBitMask);
+                return ChangesBitMask;
             }
         }
         #endregion

@@ -1,7 +1,7 @@
 /*
  * Holds a list of UPnP device records keyed by UDN string, with every method that touches the list
  * locking on a lazily created object. Add and Find look up records by key, merging into an
- * existing record or appending a new one. MergeUPnP_RefList and DBEqual fold a newly detected list
+ * existing record or appending a new one. MergeUPnP_RefList and Merge fold a newly detected list
  * into a stored one: matched entries are kept and merged, unseen source entries are appended, and
  * a caller's counter is raised when anything changed. DBInit resets every record's visibility to
  * NotInit. ToString and UPnP_RefsToStringShort render the list as one line, which CompareTo also
@@ -163,8 +163,8 @@ namespace Fendavel.MInfraIS2.Info
         /// <summary>
         /// Returns the list to keep and increments ChangesBitMask once whenever the stored side
         /// changes. A null target with a source returns the source, and a target with a null source
-        /// returns null. When both exist, the target is merged in place through DBEqual, and the
-        /// counter rises only if DBEqual returns true.
+        /// returns null. When both exist, the target is merged in place through Merge, and the
+        /// counter rises only if Merge returns true.
         /// </summary>
         public static UPnP_RefList MergeUPnP_RefList(UPnP_RefList target, UPnP_RefList source, ref int ChangesBitMask)
         {
@@ -186,7 +186,7 @@ namespace Fendavel.MInfraIS2.Info
                 }
                 else
                 {
-                    if (target.DBEqual(source))
+                    if (target.Merge(source))
                         ChangesBitMask++;
                 }
             }
@@ -201,7 +201,7 @@ namespace Fendavel.MInfraIS2.Info
         /// source are appended. Example: this holds A and B and source holds B and C, so the result
         /// is B (merged) then C, and true is returned because C is new.
         /// </summary>
-        bool DBEqual(UPnP_RefList source)
+        bool Merge(UPnP_RefList source)
         {
             bool res = false;
 
@@ -249,17 +249,17 @@ namespace Fendavel.MInfraIS2.Info
                         res = true;
                     foreach (var newsource in source.upnpdevices)
                     {
-                        bool neader = false;
+                        bool found = false;
 
                         foreach (var newentry in this.upnpdevices)
                         {
                             if (newsource.Key == newentry.Key)
                             {
-                                neader = true;
+                                found = true;
                                 break;
                             }
                         }
-                        if (neader) continue;
+                        if (found) continue;
 
                         newentries.Add(new KeyValuePair<string, MInfraIS2.Info.UPnP_Ref>(newsource.Key, newsource.Value));
                         res = true;
