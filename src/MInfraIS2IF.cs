@@ -177,12 +177,10 @@ namespace Fendavel.MInfraIS2
         /// after the second is ignored.
         /// </summary>
         public static ServiceScanModeParams Parse(string str){
-            ServiceScanModeParams ret = null;
-            string[] arr;
             // Split always returns at least one element, even for an empty string, so the first
             // length check below always holds; a null str throws here instead.
-            arr = str.Split(new char[] { ',' });
-            ret = new ServiceScanModeParams();
+            string[] arr = str.Split(new char[] { ',' });
+            ServiceScanModeParams ret = new ServiceScanModeParams();
 
             if(1 <= arr.Length)
                 ret.ScanMode = (ScanningModus) Enum.Parse(typeof(ScanningModus), arr[0]);
@@ -617,7 +615,7 @@ namespace Fendavel.MInfraIS2.Info
             if(this.DeviceTypeURI == null && source.DeviceTypeURI != null)
             return false;
 
-            return this.DeviceTypeURI.Equals(source.DeviceTypeURI, StringComparison.OrdinalIgnoreCase); ;
+            return this.DeviceTypeURI.Equals(source.DeviceTypeURI, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

@@ -165,7 +165,7 @@ namespace Fendavel.MInfraIS2.Info
 			// Yields "mac -- ip -- nbid -- type -- visibility". A missing MAC prints "null", a
 			// missing IP prints "<no IP>", and a missing unit ID leaves an empty field.
 			return ( ( MacAddress != null ? MacAddress.ToString () : "null" ) + " -- "
-			+ ( IPAddress == null ? "<no IP>" : IPAddress.ToString () ) + " -- "
+			+ ( IPAddress == null ? "<no IP>" : IPAddress ) + " -- "
 			+ ( MACAddressNBUnitID != null ? MACAddressNBUnitID.ToString () : string.Empty ) + " -- "
 			+ NodeTyp.ToString () + " -- " + _Visibility.ToString ()
 			);
@@ -490,7 +490,7 @@ namespace Fendavel.MInfraIS2.Info
                 }
                 else
                 {
-                    Boolean rt = dest.Merge(source, ref ChangesBitmask);
+                    dest.Merge(source, ref ChangesBitmask);
                 }
             }
             return dest;
@@ -519,7 +519,7 @@ namespace Fendavel.MInfraIS2.Info
                 }
                 else
                 {
-                    Boolean rt = dest.merge_HttpInfo (source, ref ChangesBitmask);
+                    dest.merge_HttpInfo (source, ref ChangesBitmask);
                 }
             }
             return dest;
@@ -547,7 +547,7 @@ namespace Fendavel.MInfraIS2.Info
                 }
                 else
                 {
-                    Boolean rt = dest.Merge(source, ref ChangesBitmask);
+                    dest.Merge(source, ref ChangesBitmask);
                 }
             }
             return dest;

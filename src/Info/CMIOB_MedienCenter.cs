@@ -96,8 +96,7 @@ namespace Fendavel.MInfraIS2.Info
 		{
 			// string.Format prints null values as empty text; for example, userName abc and
 			// displayName Abc D give abc (Abc D).
-			var x = string.Format("{0} ({1})", userName, displayName);
-			return x;
+			return string.Format("{0} ({1})", userName, displayName);
 		}
 
 		/// <summary> The DBEqual </summary>

@@ -208,7 +208,7 @@ namespace Fendavel.MInfraIS2.Info
         {
             return string.Format("Usr={0} Mach={1} Grp={2} Firewall={3}",
                 User, MachineName, WorkGroupOrDomain,
-                Firewall == null ? "NULL" : (Firewall.Length <= 12 ? Firewall.ToString() : Firewall.Substring(0, 12)));
+                Firewall == null ? "NULL" : (Firewall.Length <= 12 ? Firewall : Firewall.Substring(0, 12)));
         }
 
     }

@@ -114,7 +114,7 @@ namespace Fendavel.MInfraIS2.Info
             this.IsSeen = CMIOB_BaseOb.Merge(this.IsSeen, source.IsSeen, ref l_changes);
             this.LastSeenDateTime = CMIOB_BaseOb.Merge(this.LastSeenDateTime, source.LastSeenDateTime, ref l_changes);
             // Changes is cleared first so flags from an earlier merge do not linger.
-            this.Changes = 0;
+            this.Changes = NBShareChangeFlags.none;
             // Each timestamp is compared before it is overwritten, since after the copy the two
             // would always be equal. A stored LastChangeToDetected that differs from the source's
             // sets that flag; equal values leave it clear.

@@ -89,9 +89,7 @@ namespace Fendavel.MInfraIS2.Info
 
         int IComparable.CompareTo(object obj)
         {
-            UPnP_RefList other;
-
-            other = obj as UPnP_RefList;
+            UPnP_RefList other = obj as UPnP_RefList;
 
             // Null, or any object that is not a UPnP_RefList, sorts before this instance.
             if (other == null)
@@ -331,7 +329,7 @@ namespace Fendavel.MInfraIS2.Info
                 UPnP_Ref temp = null;
                 if (Find(entry.UPnP_UDNRef, out temp))
                 {
-                    var changes = temp.Merge(entry);
+                    temp.Merge(entry);
                 }
                 else
                 {
