@@ -93,7 +93,7 @@ namespace Fendavel.MInfraIS2
 		}
 		#endregion
 
-		#region From 1.7.x f) ComputerExtended Scanning Trigger
+		#region From 1.7.x ComputerExtended Scanning Trigger
 		/// <summary>
 		/// Trigger ComputerExtendedSharesScan (only when it was not disable before)
 		/// </summary>
@@ -111,7 +111,7 @@ namespace Fendavel.MInfraIS2
 		}
 		#endregion
 
-		#region From 1.7.x g) ComputerExtended Scanning Trigger
+		#region From 1.7.x ComputerExtended Scanning Trigger
 		/// <summary>
 		/// Trigger ComputerExtendedDrivesScan (only when it was not disable before)
 		/// </summary>
@@ -131,7 +131,7 @@ namespace Fendavel.MInfraIS2
 
 
 		#region From 1.3.7
-		#region From 1.7.x h) Adapter Action Mode
+		#region From 1.7.x Adapter Action Mode
 		public void AdapterActionMode (string adapterDeviceID, ActionMode actionModeParams)
 		{
 			IF.Command (id, 

@@ -20,7 +20,7 @@ using Fendavel.MSystemHlp.DTAG;
 
 namespace Fendavel.MInfraIS2.Info
 {
-    #region NBShareList  three NetBios device informations  {MBSIS2B}
+    #region NBShareList  three NetBios device informations
     /// <summary>
     /// Represents a network device.
     /// This class is used as data contract to send network device information.
@@ -34,7 +34,6 @@ namespace Fendavel.MInfraIS2.Info
     ///  Ist der Inhalt von NBShareList identisch erforderliche alle erforderliche Zuriffe 
     ///  per NetBios znicht mehr. 
     ///  Der Vergeich selbst ist einfach zu behandeln da nur ein String verglichen wird.
-    ///  {MKLIO3}
     /// </summary>
     [Serializable]
     [DataContract]
@@ -224,7 +223,7 @@ namespace Fendavel.MInfraIS2.Info
                 }
             }// lock
         }
-        #region CMIOB_NBShareList.Merge(target, source, ref ChangesBitMask) implemented @ {MVAA} 14.09.2012
+        #region MergeNBShareList(target, source, ref ChangesBitMask)
         /// <summary>
         /// Merges a newly read list into a stored one. The caller must use the returned reference,
         /// because the target may be replaced by the source or by null. Each call adds at most one
@@ -280,7 +279,7 @@ namespace Fendavel.MInfraIS2.Info
             return target;
         }
         #endregion
-        #region CMIOB_NBShareList.Merge(target, source, ref ChangesBitMask) implemented {MKLII'}
+        #region MergeNBPrinter(target, source, ref ChangesBitMask)
         /// <summary>
         /// Only forwards to MergeNBShareList, so printer lists follow the same merge rules as share
         /// lists.
@@ -853,7 +852,7 @@ namespace Fendavel.MInfraIS2.Info
                 : "PhyRates: " + PlcPhyRates.Length.ToString() + "}";
         }
 
-        #region CommInt_PhyriesContainer implemented CPC-01
+        #region Merge
         /// <summary>
         /// Merges rates from source into this list and returns true on change. Unlike the other
         /// merges, a null source is accepted and clears the rates. When only one side has an array,
@@ -1047,7 +1046,7 @@ namespace Fendavel.MInfraIS2.Info
     }
     #endregion PlcPhyRate
 
-    #region UPnP  neu {PDRKK1}
+    #region UPnP  neu
     /// <summary>
     /// Es gibt einen Detector, der alle UPnP Geräte im lokalen Netzwerk findet.
     /// Hierbei wird jedesmal die MacAddr bzw. die GatewayMacAddr gesetzt.
@@ -1068,26 +1067,26 @@ namespace Fendavel.MInfraIS2.Info
         {
         }
         #endregion constructor
-        #region Feld  UPnP_UDN {PDRKK1}
+        #region Feld  UPnP_UDN
         [DataMember(Order = 1)]
         public string UPnP_UDNRef { get; set; }
         #endregion Feld  UPnP_UDN 
-        #region Feld Device {PDRKK1}
+        #region Feld Device
         [DataMember(Order = 2)]
         public UPnPDetectType Device { get; set; }
         #endregion Feld Device 
 
         [DataMember(Order = 3)]
         public string FriendlyName { get; set; }
-        #region Feld VisibilityOnUPnP {PDRKK1}
+        #region Feld VisibilityOnUPnP
         [DataMember(Order = 4)]
         public Visibility VisibilityOnUPnP { get; set; }
         #endregion VisibilityOnUPnP 
-        #region Feld  LastSeen {PDRKK1}
+        #region Feld  LastSeen
         [DataMember(Order = 5)]
         public DateTime LastSeenDateTime { get; set; }
         #endregion Feld LastSeen 
-        #region Felder DETECT_VIEW any more availabe {MKBRKK1}  
+        #region Felder DETECT_VIEW any more availabe
         [DataMember(Order = 6)]
         public string GatewayMacAddressLastSeen_Ref { get; set; }
         [DataMember(Order = 7)]
@@ -1136,7 +1135,7 @@ namespace Fendavel.MInfraIS2.Info
                     ,this.UPnP_UDNRef
                     );
         }
-        #region merge_NetAdapters {PNB36F}  {PNBBOX}
+        #region DBEqual, Merge
 
         /// <summary>
         /// A null source never matches. Otherwise the UDN decides, compared ordinally ignoring
